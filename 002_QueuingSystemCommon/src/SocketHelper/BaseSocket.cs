@@ -7,6 +7,14 @@ namespace QueuingSystem.Common.SocketHelper
     public abstract class BaseSocket
     {
         protected DG_ConnectHandle cz;
+        /// <summary>
+        /// 断开连接事件
+        /// </summary>
+        public event DG_ConnectHandle Disconnect
+        {
+            add { cz += value; }
+            remove { cz -= value; }
+        }
         protected Socket socket;
         public event DG_ConnectHandle ReceiveFinsh;
         /// <summary>
