@@ -10,6 +10,7 @@ using System.Net;
 using System.Diagnostics;
 using System.ServiceProcess;
 using SylaTra.AutoUpdater.Lib;
+using QueuingSystem.Common.View;
 
 namespace SylaTra.AutoUpdater.UI
 {
@@ -246,8 +247,8 @@ namespace SylaTra.AutoUpdater.UI
         }
         static void UnZipFile(string zipFilePath, string targetDir)
         {
-            ICCEmbedded.SharpZipLib.Zip.FastZipEvents events = new ICCEmbedded.SharpZipLib.Zip.FastZipEvents();
-            var fz = new ICCEmbedded.SharpZipLib.Zip.FastZip(events);
+            ICSharpCode.SharpZipLib.Zip.FastZipEvents events = new ICSharpCode.SharpZipLib.Zip.FastZipEvents();
+            var fz = new ICSharpCode.SharpZipLib.Zip.FastZip(events);
             fz.ExtractZip(zipFilePath, targetDir, string.Empty);
         }
 

@@ -130,8 +130,8 @@ namespace SylaTra.AutoUpdater.UI
           }
         static void UnZipFile(string zipFilePath, string targetDir)
           {
-            ICCEmbedded.SharpZipLib.Zip.FastZipEvents events = new ICCEmbedded.SharpZipLib.Zip.FastZipEvents();
-            var fz = new ICCEmbedded.SharpZipLib.Zip.FastZip(events);
+            ICSharpCode.SharpZipLib.Zip.FastZipEvents events = new ICSharpCode.SharpZipLib.Zip.FastZipEvents();
+            var fz = new ICSharpCode.SharpZipLib.Zip.FastZip(events);
             fz.ExtractZip(zipFilePath, targetDir, string.Empty);
           }
 
