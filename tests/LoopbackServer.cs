@@ -11,7 +11,7 @@ namespace QueuingSystem.Tests
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly byte[] _body;
-        public readonly string Url = string.Format("http://127.0.0.1:{0}/", UpdateServiceFixture.FreePort());
+        public readonly string Url = string.Format("http://127.0.0.1:{0}/", ProgramHost.FreePort());
         public int Requests;
 
         public LoopbackServer(byte[] body)

@@ -36,3 +36,10 @@ create table [dbserver] (
     last_update_user nvarchar(50) null,
     last_update_time datetime null
 );
+
+-- Centre settings (CenterSystemConfigModel).
+create table [system] (
+    [KEY] nvarchar(50) not null primary key,
+    VALUE nvarchar(255) null,
+    MEMO nvarchar(255) null
+);

@@ -1,9 +1,11 @@
 // Stand-in for SQL Server, which cannot be had on this machine: a DbProviderFactory over SQLite
-// (Mono.Data.Sqlite). SQLite accepts the models' [brackets] and @parameters as they are.
+// (Mono.Data.Sqlite). SQLite accepts the models' [brackets], @parameters and ROW_NUMBER() OVER as they are;
+// the command turns T-SQL's getdate() and "select top N" into SQLite's datetime('now','localtime') and "limit N".
 // DataBase reaches it when the host's configuration registers it under <system.data><DbProviderFactories>
 // and names its invariant name in the appSettings key DbProviderName.
 using System.Data;
 using System.Data.Common;
+using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
 
 namespace SqlServerStandIn
@@ -32,8 +34,20 @@ namespace SqlServerStandIn
         public override string CommandText
         {
             get { return _inner.CommandText; }
-            set { _inner.CommandText = value; }
+            set { _inner.CommandText = Translate(value); }
         }
+
+        private static string Translate(string sql)
+        {
+            sql = Regex.Replace(sql, @"\bgetdate\(\)", "datetime('now','localtime')", RegexOptions.IgnoreCase);
+            Match top = Regex.Match(sql, @"\bselect\s+top\s+(\d+)\b", RegexOptions.IgnoreCase);
+            if (top.Success)
+            {
+                sql = sql.Remove(top.Index, top.Length).Insert(top.Index, "select") + " limit " + top.Groups[1].Value;
+            }
+            return sql;
+        }
+
         public override int CommandTimeout { get { return _inner.CommandTimeout; } set { _inner.CommandTimeout = value; } }
         public override CommandType CommandType { get { return _inner.CommandType; } set { _inner.CommandType = value; } }
         public override bool DesignTimeVisible { get { return _inner.DesignTimeVisible; } set { _inner.DesignTimeVisible = value; } }

@@ -273,7 +273,7 @@ namespace QueuingSystem.Common.Database.Model {
         /// <param name="status">状态</param>
         /// </summary>
         [AllowInvoke]
-        public static void Report(int window_uid, int employee_uid, int status) {
+        public static bool Report(int window_uid, int employee_uid, int status) {
             try {
                 WindowStatus model = new WindowStatus();
                 // Starts from the stored row when there is one. Every field used by Update is
@@ -293,12 +293,13 @@ namespace QueuingSystem.Common.Database.Model {
                 // Exists is checked again after Get. Update or Add is chosen on that result, so
                 // Get and Exists are two separate round trips without a transaction.
                 if (Exists(window_uid)) {
-                    WindowStatusModel.Update(model);
+                    return WindowStatusModel.Update(model);
                 } else {
-                    WindowStatusModel.Add(model);
+                    return WindowStatusModel.Add(model);
                 }
             } catch (Exception ex) {
                 LogHelper.Error(ex);
+                return false;
             }
         }
     }

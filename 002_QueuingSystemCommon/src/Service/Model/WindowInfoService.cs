@@ -22,9 +22,8 @@ namespace QueuingSystem.Common.Service.Model
 
         public static List<Common.Database.Tenant.Business> GetBusinessListByWinUid(int uid)
         {
-            var arg = new { winUid = uid };
-            // The key is winUid, though the operation is named "GetBusinessList", to list
-            // businesses bound to that window.
+            var arg = new { win_uid = uid };
+            // Lists the businesses bound to that window, through the operation "GetBusinessList".
             return ExecuteDataAccess<List<Common.Database.Tenant.Business>>(WINDOWINFO_MODEL, "GetBusinessList", arg);
         }
 
