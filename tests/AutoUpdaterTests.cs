@@ -90,7 +90,7 @@ namespace QueuingSystem.Tests
         [Fact]
         public void StartUpdateRunsACopyOfTheUpdaterFromItsOwnFolder()
         {
-            foreach (string file in new[] { "UpdateClient.exe", "QueuingSystem.Common.dll", "Newtonsoft.Json.dll", "AutoUpdater.exe" })
+            foreach (string file in new[] { "Client.exe", "QueuingSystem.Common.dll", "Newtonsoft.Json.dll", "AutoUpdater.exe" })
             {
                 File.Copy(Path.Combine(Bin, file), Path.Combine(_app, file));
             }
@@ -98,18 +98,18 @@ namespace QueuingSystem.Tests
             string answer = "{{\"code\":0,\"data\":{{\"AppVersion\":\"{0}\",\"MD5\":\"m2\",\"AppName\":\"Demo\",\"DownloadUrl\":\"" + _package.Url + "pkg.zip\",\"MustUpdate\":\"N\"}}}}";
 
             File.WriteAllText(response, string.Format(answer, "1.0.0.0"));
-            Mono(Path.Combine(_app, "UpdateClient.exe"), "\"" + response + "\" updateservice");
+            Mono(Path.Combine(_app, "Client.exe"), "update \"" + response + "\" updateservice");
             Assert.False(Directory.Exists(Path.Combine(_app, "Update")));
 
             File.WriteAllText(response, string.Format(answer, "2.0.0.0"));
-            Mono(Path.Combine(_app, "UpdateClient.exe"), "\"" + response + "\" updateservice");
+            Mono(Path.Combine(_app, "Client.exe"), "update \"" + response + "\" updateservice");
             Assert.True(File.Exists(Path.Combine(_app, "Update", "m2", "AutoUpdater.exe")));
-            for (int i = 0; i < 300 && !File.Exists(Path.Combine(_tmp, "service-control", "QueuingSystem.UpdateClient")); i++)
+            for (int i = 0; i < 300 && !File.Exists(Path.Combine(_tmp, "service-control", "QueuingSystem.Client")); i++)
             {
                 Thread.Sleep(100);
             }
             Assert.Equal("2.0", File.ReadAllText(Path.Combine(_app, "a.txt")));
-            Assert.Equal(new[] { "Running" }, ServiceStates("QueuingSystem.UpdateClient"));
+            Assert.Equal(new[] { "Running" }, ServiceStates("QueuingSystem.Client"));
         }
     }
 }

@@ -6,6 +6,10 @@ using System.Net.Sockets;
 using System.Threading;
 using QueuingSystem.Common.Database;
 using QueuingSystem.Common.Utils;
+using Xunit;
+
+// The tests share the library's process-wide state (settings, database cache, thread pool) and start programs: one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace QueuingSystem.Tests
 {

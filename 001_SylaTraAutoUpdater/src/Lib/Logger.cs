@@ -148,8 +148,8 @@ namespace SylaTra.AutoUpdater.Lib
         {
             try
             {
-                LatestOutput = DateTime.Now;
                 CleanUp();
+                LatestOutput = DateTime.Now;
                 string file = string.Format("{0}\\{1}-{2}.log", LogPath, DateTime.Now.ToString("yyyyMMdd"), logLevel);
                 var now = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss:fff");
                 var tid = System.Threading.Thread.CurrentThread.ManagedThreadId;
@@ -178,7 +178,7 @@ namespace SylaTra.AutoUpdater.Lib
                         }
                         catch (Exception)
                         {
-                            while (!lockDic.ContainsKey(pos))
+                            while (lockDic.ContainsKey(pos))
                             {
                                 pos = pos + lockDic[pos];
                             }

@@ -50,7 +50,7 @@ namespace QueuingSystem.Common.SocketHelper
         /// <summary>
         /// 断开连接方法事件
         /// </summary>
-        public event DG_ConnectHandle Disconnect;
+        public new event DG_ConnectHandle Disconnect;
         /// <summary>
         /// Socket连接池
         /// </summary>
@@ -73,9 +73,9 @@ namespace QueuingSystem.Common.SocketHelper
         public SocketServer(string ServerIP, int ServerPort) : base(ServerIP, ServerPort)
         {
             this.Clients = new Dictionary<string, Socket>();
-            // This handler is attached to the same event it invokes, so raising Disconnect calls
-            // this lambda again from inside itself.
-            this.Disconnect += new DG_ConnectHandle((object sender, Socket obj) =>
+            // A dropped client raises the base Disconnect event (OnDisconnect); this handler passes it
+            // on to this server's Disconnect subscribers and removes the client.
+            base.Disconnect += new DG_ConnectHandle((object sender, Socket obj) =>
             {
                 if (Disconnect != null)
                 {

@@ -250,8 +250,8 @@ namespace QueuingSystem.Common.Utils
             // Every failure is swallowed, so Write itself never throws to the caller.
             try
             {
-                LatestOutput = DateTime.Now;
                 CleanUp();
+                LatestOutput = DateTime.Now;
                 // One file per day and level, named yyyyMMdd-Level.log, for example with Level set
                 // to Error.
                 string filepath = string.Format(@"{0}\{1}-{2}.log", LogPath, DateTime.Now.ToString("yyyyMMdd"), logLevel);

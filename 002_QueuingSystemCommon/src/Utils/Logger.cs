@@ -222,7 +222,7 @@ namespace QueuingSystem.Common.Utils
                         }
                         catch (Exception)
                         {
-                            while (!lockDic.ContainsKey(startPos)) startPos += lockDic[startPos];
+                            while (lockDic.ContainsKey(startPos)) startPos += lockDic[startPos];
                         }
                     }
                     start = startPos;
