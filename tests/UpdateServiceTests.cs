@@ -91,7 +91,9 @@ namespace QueuingSystem.Tests
         [Fact]
         public void StartingWritesTheVersionFileIntoConfig()
         {
-            Assert.Equal("1.0.0.0", File.ReadAllText(Path.Combine(_service.Root, "Config", "QueuingSystem.UpdateService.ver")).Trim());
+            string ver = Path.Combine(_service.Root, "Config", "QueuingSystem.UpdateService.ver");
+            for (int i = 0; i < 100 && !File.Exists(ver); i++) System.Threading.Thread.Sleep(50);
+            Assert.Equal("1.0.0.0", File.ReadAllText(ver).Trim());
         }
     }
 }

@@ -43,3 +43,47 @@ create table [system] (
     VALUE nvarchar(255) null,
     MEMO nvarchar(255) null
 );
+
+-- Applications that call the centre, with their access tokens (CenterApplicationModel).
+create table APPLICATION (
+    APPID nvarchar(50) not null primary key,
+    SECRET_KEY nvarchar(64) null,
+    ACCESS_TOKEN nvarchar(64) null,
+    EXPIRE_DATE nvarchar(50) null
+);
+
+-- Matters (CenterThingsModel).
+create table things (
+    UID int not null primary key,
+    SWSX_DM nvarchar(255) null,
+    SWSX_MC nvarchar(255) null,
+    SJ_SWSX_DM nvarchar(255) null,
+    XYBZ nvarchar(255) null,
+    YXBZ nvarchar(255) null,
+    PRINT_JSP nvarchar(255) null,
+    VIEW_JSP nvarchar(255) null,
+    COPY_BZ nvarchar(255) null,
+    COPY_JSP nvarchar(255) null,
+    CYSXBZ nvarchar(255) null,
+    SLSWSX_DM nvarchar(255) null,
+    LJDZ nvarchar(255) null,
+    YSHBZ nvarchar(255) null,
+    JSBZ nvarchar(255) null,
+    XSD_ID nvarchar(255) null,
+    ZDDR nvarchar(255) null,
+    DRRY nvarchar(255) null,
+    ZG_XTGNDM nvarchar(255) null,
+    ZG_XTGNMC nvarchar(255) null,
+    WSBZ nvarchar(255) null,
+    CFTJ nvarchar(255) null,
+    TABLE_NAME nvarchar(255) null,
+    APP_VIEW nvarchar(255) null,
+    TSDXBZ nvarchar(255) null
+);
+
+-- The matter each business link serves (CenterBizThingsModel).
+create table business_things (
+    ID nvarchar(50) not null primary key,
+    THINGS_UID int null,
+    BUSINESS_UID int null
+);
