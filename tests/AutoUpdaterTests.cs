@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Text;
-using System.Threading;
 using QueuingSystem.Common.Utils;
 using Xunit;
 
@@ -42,10 +41,7 @@ namespace QueuingSystem.Tests
 
         private void Mono(string exe, string args)
         {
-            var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + args) { WorkingDirectory = Path.GetDirectoryName(exe), UseShellExecute = false };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            start.EnvironmentVariables["TMPDIR"] = _tmp;
-            using (Process p = Process.Start(start))
+            using (Process p = ProgramHost.Run("mono", "\"" + exe + "\" " + args, Path.GetDirectoryName(exe), _tmp))
             {
                 Assert.True(p.WaitForExit(60000));
             }
@@ -104,10 +100,7 @@ namespace QueuingSystem.Tests
             File.WriteAllText(response, string.Format(answer, "2.0.0.0"));
             Mono(Path.Combine(_app, "Client.exe"), "update \"" + response + "\" updateservice");
             Assert.True(File.Exists(Path.Combine(_app, "Update", "m2", "AutoUpdater.exe")));
-            for (int i = 0; i < 300 && !File.Exists(Path.Combine(_tmp, "service-control", "QueuingSystem.Client")); i++)
-            {
-                Thread.Sleep(100);
-            }
+            ProgramHost.WaitFor(() => File.Exists(Path.Combine(_tmp, "service-control", "QueuingSystem.Client")), 600);
             Assert.Equal("2.0", File.ReadAllText(Path.Combine(_app, "a.txt")));
             Assert.Equal(new[] { "Running" }, ServiceStates("QueuingSystem.Client"));
         }

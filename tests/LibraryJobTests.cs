@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
@@ -25,12 +23,6 @@ namespace QueuingSystem.Tests
 
     public class LibraryJobTests
     {
-        private static bool WaitFor(Func<bool> condition)
-        {
-            for (int i = 0; i < 100 && !condition(); i++) Thread.Sleep(50);
-            return condition();
-        }
-
         [Fact]
         public void ServerAndClientExchangeMessagesAndADroppedClientIsRemoved()
         {
@@ -46,15 +38,15 @@ namespace QueuingSystem.Tests
             try
             {
                 client.Connect();
-                Assert.True(WaitFor(() => server.Clients.Count == 1));
+                Assert.True(ProgramHost.WaitFor(() => server.Clients.Count == 1));
 
                 client.SendMessage(Encoding.UTF8.GetBytes("call A001"));
-                Assert.True(WaitFor(() => atServer == "call A001"));
+                Assert.True(ProgramHost.WaitFor(() => atServer == "call A001"));
                 server.SendMessageTo(Encoding.UTF8.GetBytes("ok"), client.LocalIP + ":" + client.LocalPort);
-                Assert.True(WaitFor(() => atClient == "ok"));
+                Assert.True(ProgramHost.WaitFor(() => atClient == "ok"));
 
                 client.Dispose();
-                Assert.True(WaitFor(() => server.Clients.Count == 0));
+                Assert.True(ProgramHost.WaitFor(() => server.Clients.Count == 0));
                 Thread.Sleep(200);
                 Assert.Equal(1, disconnects);
             }
@@ -76,12 +68,7 @@ namespace QueuingSystem.Tests
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(folder, file));
             }
             string marker = Guid.NewGuid().ToString("N");
-            var writers = Enumerable.Range(0, 2).Select(n =>
-            {
-                var start = new ProcessStartInfo("mono", "Client.exe log " + marker + n + " 300") { WorkingDirectory = folder, UseShellExecute = false };
-                start.EnvironmentVariables["MONO_IOMAP"] = "all";
-                return Process.Start(start);
-            }).ToList();
+            var writers = Enumerable.Range(0, 2).Select(n => ProgramHost.Run("mono", "Client.exe log " + marker + n + " 300", folder)).ToList();
             writers.ForEach(p => Assert.True(p.WaitForExit(60000)));
 
             string day = DateTime.Now.ToString("yyyyMMdd");
@@ -105,7 +92,7 @@ namespace QueuingSystem.Tests
                 string url = server.Url + "poster-" + Guid.NewGuid().ToString("N") + ".png";
 
                 Assert.Equal(url, FileCacheHelper.Cache(url));
-                Assert.True(WaitFor(() => FileCacheHelper.IsCached(url)));
+                Assert.True(ProgramHost.WaitFor(() => FileCacheHelper.IsCached(url)));
                 string cached = FileCacheHelper.Cache(url);
 
                 Assert.NotEqual(url, cached);
@@ -126,7 +113,7 @@ namespace QueuingSystem.Tests
             ScheduledTaskManager.Start();
             Thread.Sleep(150);
             Assert.Equal(0, runs);
-            Assert.True(WaitFor(() => runs >= 2));
+            Assert.True(ProgramHost.WaitFor(() => runs >= 2));
             ScheduledTaskManager.Stop();
             int stopped = runs;
             Thread.Sleep(700);

@@ -3,6 +3,14 @@ using System.IO;
 using QueuingSystem.Common.Database;
 using QueuingSystem.Common.Utils;
 
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Method)]
+    internal sealed class ModuleInitializerAttribute : Attribute
+    {
+    }
+}
+
 namespace QueuingSystem.Tests
 {
     /// <summary>
@@ -20,6 +28,17 @@ namespace QueuingSystem.Tests
         public static DataBase Center
         {
             get { return _center.Value; }
+        }
+
+        /// <summary>
+        /// Creates the database when the test assembly loads, so that DataBase takes its provider from App.config then:
+        /// on Mono, in the test runner's AppDomain, the first use of System.Web (HttpUtility, which the dispatcher
+        /// calls) swaps the configuration system, and appSettings read empty from then on.
+        /// </summary>
+        [System.Runtime.CompilerServices.ModuleInitializer]
+        internal static void Load()
+        {
+            GC.KeepAlive(Center);
         }
     }
 }

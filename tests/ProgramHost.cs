@@ -59,18 +59,40 @@ namespace QueuingSystem.Tests
 
         protected void Start(string command, string arguments)
         {
-            var start = new ProcessStartInfo(command, arguments) { WorkingDirectory = Folder, UseShellExecute = false };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
-            _process = Process.Start(start);
-            for (int i = 0; i < 300; i++)
+            _process = Run(command, arguments, Folder);
+            if (!WaitFor(Listening, 600))
             {
-                try
-                {
-                    using (new TcpClient("127.0.0.1", Port)) return;
-                }
-                catch (SocketException) { Thread.Sleep(100); }
+                throw new TimeoutException(command + " " + arguments + " did not listen on port " + Port);
             }
-            throw new TimeoutException(command + " " + arguments + " did not listen on port " + Port);
+        }
+
+        private bool Listening()
+        {
+            try
+            {
+                using (new TcpClient("127.0.0.1", Port)) return true;
+            }
+            catch (SocketException) { return false; }
+        }
+
+        /// <summary>
+        /// Starts a program as this machine runs the project's programs (MONO_IOMAP=all; TMPDIR when given).
+        /// </summary>
+        public static Process Run(string command, string arguments, string folder, string tmp = null)
+        {
+            var start = new ProcessStartInfo(command, arguments) { WorkingDirectory = folder, UseShellExecute = false };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            if (tmp != null) start.EnvironmentVariables["TMPDIR"] = tmp;
+            return Process.Start(start);
+        }
+
+        /// <summary>
+        /// Polls every 50 ms, at most the given number of times, until the condition holds.
+        /// </summary>
+        public static bool WaitFor(Func<bool> condition, int tries = 100)
+        {
+            for (int i = 0; i < tries && !condition(); i++) Thread.Sleep(50);
+            return condition();
         }
 
         public static int FreePort()

@@ -92,7 +92,7 @@ namespace QueuingSystem.Tests
         public void StartingWritesTheVersionFileIntoConfig()
         {
             string ver = Path.Combine(_service.Root, "Config", "QueuingSystem.UpdateService.ver");
-            for (int i = 0; i < 100 && !File.Exists(ver); i++) System.Threading.Thread.Sleep(50);
+            ProgramHost.WaitFor(() => File.Exists(ver) && File.ReadAllText(ver).Trim() != "");
             Assert.Equal("1.0.0.0", File.ReadAllText(ver).Trim());
         }
     }
