@@ -73,10 +73,11 @@ namespace QueuingSystem.Tests
             Assert.True(WindowStatusService.Report(5, 7, 1));
             Assert.True(WindowStatusService.Report(5, 8, 2));
 
-            var rows = _service.Tenant.Query("select EMP_UID, STATUS, UPDATE_TIME from window_status where WIN_UID=5").Tables[0].Rows;
+            var rows = _service.Tenant.Query("select EMP_UID, STATUS, CLIENT_VER, UPDATE_TIME from window_status where WIN_UID=5").Tables[0].Rows;
             Assert.Equal(1, rows.Count);
             Assert.Equal(8, Convert.ToInt32(rows[0]["EMP_UID"]));
             Assert.Equal(2, Convert.ToInt32(rows[0]["STATUS"]));
+            Assert.Equal("1.0.0.0", rows[0]["CLIENT_VER"]);
             Assert.True(Math.Abs((Convert.ToDateTime(rows[0]["UPDATE_TIME"]) - DateTime.Now).TotalMinutes) < 5);
         }
     }

@@ -38,7 +38,7 @@ namespace QueuingSystem.Common.Utils
         {
             try
             {
-              
+                return EntryAssemblyVersion;
             }
             catch (Exception)
             {
