@@ -102,7 +102,7 @@ namespace SylaTra.AutoUpdater.UI
                         t.Stop();
                         act = new System.Action(() =>
                         {
-                            var mouse = new MouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left);
+                            var mouse = new RoutedEventArgs();
                             mouse.RoutedEvent = Button.ClickEvent;
                             YesButton.RaiseEvent(mouse);
                         });
