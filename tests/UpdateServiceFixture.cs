@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.IO;
 using System.Net;
 using Newtonsoft.Json.Linq;
@@ -20,6 +21,14 @@ namespace QueuingSystem.Tests
                 File.ReadAllText(Path.Combine(Bin, "stand-in", "UpdateService.exe.config")).Replace("http://127.0.0.1:9600/", Url));
             Center = CreateDatabase("center");
             Start("mono-service", "--no-daemon -l:" + Path.Combine(Root, "service.lock") + " QueuingSystem.UpdateService.exe");
+        }
+
+        /// <summary>
+        /// Starts the service a second time from the same folder, on the port the first one holds.
+        /// </summary>
+        public Process StartAgain()
+        {
+            return Run("mono-service", "--no-daemon -l:" + Path.Combine(Root, "again.lock") + " QueuingSystem.UpdateService.exe", Folder);
         }
 
         public JObject Get(string path)

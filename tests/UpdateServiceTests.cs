@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Web;
@@ -44,7 +45,7 @@ namespace QueuingSystem.Tests
             SyncConfig("Data Source=db2;Initial Catalog=qs_a2;User ID=u2;Password=p2", "unit-a", null);
             Assert.Equal("一号大厅|db2|qs_a2|u2|p2", Row("unit-a"));
 
-            Assert.Equal("OK", SyncConfig("Data Source=db3;Initial Catalog=qs_b", null, "x"));
+            Assert.Equal("unit_id 为空", SyncConfig("Data Source=db3;Initial Catalog=qs_b", null, "x"));
             Assert.Equal(0, _service.Center.Query("select * from dbserver where server='db3'").Tables[0].Rows.Count);
         }
 
@@ -86,6 +87,23 @@ namespace QueuingSystem.Tests
             Assert.Equal("d50.zip", (string)_service.Get("version/dataservice/t1")["versionpack"]["path"]);
             Assert.Equal(0, (int)_service.Get("version/update")["retcode"]);
             Assert.Equal("d51.zip", (string)_service.Get("version/dataservice/t1")["versionpack"]["path"]);
+        }
+
+        [Fact]
+        public void AStartWhoseHostCannotListenFails()
+        {
+            using (Process second = _service.StartAgain())
+            {
+                try
+                {
+                    Assert.True(second.WaitForExit(60000));
+                    Assert.NotEqual(0, second.ExitCode);
+                }
+                finally
+                {
+                    if (!second.HasExited) second.Kill();
+                }
+            }
         }
 
         [Fact]

@@ -26,6 +26,8 @@ namespace QueuingSystem.UpdateService
         [WebInvoke(Method = "POST", UriTemplate = "version/syncconfig")]
         public Message SyncConfig(System.IO.Stream stream)
         {
+            int code = 0;
+            string desc = "OK";
             try
             {
                 /*
@@ -82,8 +84,10 @@ namespace QueuingSystem.UpdateService
             catch (Exception e)
             {
                 Logger.Error(e);
+                code = -9;
+                desc = e.Message;
             }
-            string json = JsonUtils.JsonSerializer(new { retcode = 0, retdesc = "OK" });
+            string json = JsonUtils.JsonSerializer(new { retcode = code, retdesc = desc });
             return WebOperationContext.Current.CreateTextResponse(json, "application/json; charset=utf-8", Encoding.UTF8);
         }
 

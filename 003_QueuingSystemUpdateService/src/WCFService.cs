@@ -34,7 +34,9 @@ namespace QueuingSystem.UpdateService
             }
             catch (Exception ex)
             {
+                // Thrown on, so the service control manager sees the start fail.
                 Logger.Error(ex);
+                throw;
             }
         }
 
@@ -60,7 +62,9 @@ namespace QueuingSystem.UpdateService
             }
             catch (Exception ex)
             {
+                // A host that did not open serves nothing: the start fails.
                 Logger.Error(ex);
+                throw;
             }
 
             Logger.Info("WCF服务单元已启动。 Address:{0} Version:{1}",
