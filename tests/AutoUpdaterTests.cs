@@ -52,8 +52,11 @@ namespace QueuingSystem.Tests
             return File.ReadAllLines(Path.Combine(_tmp, "service-control", name));
         }
 
-        [Fact]
-        public void UpdateServiceInstallsThePackageBetweenStopAndStart()
+        /// <summary>
+        /// Runs the updater's updateservice from Update/m1, beside an older cache folder Update/old, for the running
+        /// service QueuingSystem.Demo; returns the folder Update/m1.
+        /// </summary>
+        private string UpdateService()
         {
             string update = Directory.CreateDirectory(Path.Combine(_app, "Update", "m1")).FullName;
             Directory.CreateDirectory(Path.Combine(_app, "Update", "old"));
@@ -63,11 +66,30 @@ namespace QueuingSystem.Tests
 
             Mono(Path.Combine(update, "AutoUpdater.exe"), string.Join(" ", "updateservice", B64("QueuingSystem.Demo"), B64(update),
                 B64(_app), B64("Demo"), B64("2.0"), B64(_package.Url + "pkg.zip"), B64("Y")));
+            return update;
+        }
+
+        [Fact]
+        public void UpdateServiceInstallsThePackageBetweenStopAndStart()
+        {
+            string update = UpdateService();
 
             Assert.Equal("2.0", File.ReadAllText(Path.Combine(_app, "a.txt")));
             Assert.True(File.Exists(Path.Combine(_app, "sub", "b.txt")));
             Assert.False(Directory.Exists(Path.Combine(_app, "Update", "old")));
             Assert.True(Directory.Exists(update));
+            Assert.Equal(new[] { "Running", "Stopped", "Running" }, ServiceStates("QueuingSystem.Demo"));
+        }
+
+        [Fact]
+        public void UpdateServiceThatCannotCopyKeepsTheCacheAndStartsTheServiceAgain()
+        {
+            // A file where the package has the folder "sub": the copy fails part way.
+            File.WriteAllText(Path.Combine(_app, "sub"), "");
+
+            UpdateService();
+
+            Assert.True(Directory.Exists(Path.Combine(_app, "Update", "old")));
             Assert.Equal(new[] { "Running", "Stopped", "Running" }, ServiceStates("QueuingSystem.Demo"));
         }
 

@@ -16,7 +16,7 @@ namespace SylaTra.AutoUpdater.Lib
         public const string EVENT_SOURCE_LOGNAME = "QueuingSystem";
         #region Method
         public static int StoreDays = 7;
-        private static Dictionary<long, long> lockDic = new Dictionary<long, long>();
+        private static Dictionary<string, long> lockDic = new Dictionary<string, long>();
         private static object cleanlock = new object();
 
         private static DateTime LatestOutput = DateTime.MinValue;
@@ -167,7 +167,7 @@ namespace SylaTra.AutoUpdater.Lib
                             if (pos >= fstream.Length)
                             {
                                 fstream.Lock(pos, index);
-                                lockDic[pos] = index;
+                                lock (lockDic) { lockDic[file + "|" + pos] = index; }
                                 locked = false;
                             }
                             else
@@ -178,15 +178,19 @@ namespace SylaTra.AutoUpdater.Lib
                         }
                         catch (Exception)
                         {
-                            while (lockDic.ContainsKey(pos))
+                            lock (lockDic)
                             {
-                                pos = pos + lockDic[pos];
+                                while (lockDic.ContainsKey(file + "|" + pos))
+                                {
+                                    pos = pos + lockDic[file + "|" + pos];
+                                }
                             }
                         }
                     }
                     fstream.Seek(pos, SeekOrigin.Begin);
                     fstream.Write(data, 0, data.Length);
                     fstream.Close();
+                    lock (lockDic) { lockDic.Remove(file + "|" + pos); }
                 }
             }
             catch (Exception)

@@ -185,11 +185,24 @@ namespace SylaTra.AutoUpdater.UI
                         Directory.CreateDirectory(temp);
                     }
                     Logger.Info("创建临时目录：{0}", temp);
-                    Logger.Info("解压：{0}到临时目录{1}", zipFilePath, temp);
-                    UnZipFile(zipFilePath, temp);
-                    Logger.Info("开始移动文件/目录：从{0}到{1}", temp, appDir);
-                    CopyDirectory(temp, appDir);
-                    Logger.Info("移动文件/目录完成");
+                    try
+                    {
+                        Logger.Info("解压：{0}到临时目录{1}", zipFilePath, temp);
+                        UnZipFile(zipFilePath, temp);
+                        Logger.Info("开始移动文件/目录：从{0}到{1}", temp, appDir);
+                        CopyDirectory(temp, appDir);
+                        Logger.Info("移动文件/目录完成");
+                    }
+                    catch (Exception ex)
+                    {
+                        // On a pool thread an escaping error would end the process: report it like a failed download.
+                        Logger.Error(ex);
+                        h = new System.Action(() => {
+                            txtProcess.Text = "程序更新失败...";
+                        });
+                        Dispatcher.Invoke(h);
+                        return;
+                    }
                     var y = new System.Action(() =>
                     {
                         txtProcess.Text = "更新完成!";

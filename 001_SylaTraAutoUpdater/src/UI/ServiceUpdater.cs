@@ -68,10 +68,17 @@ namespace SylaTra.AutoUpdater.UI
               {
                 if(ss!=null)
                   {
-                    Logger.Info("正在启动服务：{0}", callExeName);
-                    ss.Start();
-                    ss.WaitForStatus(ServiceControllerStatus.Running);
-                    Logger.Info("已启动服务：{0}", callExeName);
+                    try
+                      {
+                        Logger.Info("正在启动服务：{0}", callExeName);
+                        ss.Start();
+                        ss.WaitForStatus(ServiceControllerStatus.Running);
+                        Logger.Info("已启动服务：{0}", callExeName);
+                      }
+                    catch (Exception ex)
+                      {
+                        Logger.Error(ex);
+                      }
                   }
                 Logger.Info("结束执行更新：{0}", callExeName);
               }
@@ -88,7 +95,8 @@ namespace SylaTra.AutoUpdater.UI
               {
                 UpdateProcess(e.BytesReceived, e.TotalBytesToReceive);
               };
-            byte[] bs = wc.DownloadData(new Uri(downloadUrl));
+            // Progress is raised only for an asynchronous download.
+            byte[] bs = wc.DownloadDataTaskAsync(new Uri(downloadUrl)).Result;
 
             Logger.Info("更新包下载完成");
             SaveZipFile(bs, zipFilePath);
@@ -177,6 +185,8 @@ namespace SylaTra.AutoUpdater.UI
             catch(Exception e)
               {
                 Logger.Error(e);
+                // A half-done copy must not be reported as an update, nor clear the cache.
+                throw;
               }
           }
 
