@@ -44,11 +44,20 @@ namespace QueuingSystem.Tests
                 Assert.True(ProgramHost.WaitFor(() => atServer == "call A001"));
                 server.SendMessageTo(Encoding.UTF8.GetBytes("ok"), client.LocalIP + ":" + client.LocalPort);
                 Assert.True(ProgramHost.WaitFor(() => atClient == "ok"));
+                server.Broadcast(Encoding.UTF8.GetBytes("to all"));
+                Assert.True(ProgramHost.WaitFor(() => atClient == "to all"));
+
+                // A peer that just closes its end is dropped too.
+                using (new System.Net.Sockets.TcpClient("127.0.0.1", port))
+                {
+                    Assert.True(ProgramHost.WaitFor(() => server.Clients.Count == 2));
+                }
+                Assert.True(ProgramHost.WaitFor(() => server.Clients.Count == 1));
 
                 client.Dispose();
                 Assert.True(ProgramHost.WaitFor(() => server.Clients.Count == 0));
                 Thread.Sleep(200);
-                Assert.Equal(1, disconnects);
+                Assert.Equal(2, disconnects);
             }
             finally
             {
@@ -99,6 +108,33 @@ namespace QueuingSystem.Tests
                 Assert.Equal("poster", File.ReadAllText(cached));
                 Assert.Equal("poster", HttpUtils.Get(url, ""));
                 Assert.Equal(2, server.Requests);
+            }
+
+            // A download that fails leaves the address free to be fetched again.
+            string baseUrl;
+            using (var gone = new LoopbackServer(new byte[0]))
+            {
+                baseUrl = gone.Url;
+            }
+            string later = baseUrl + "later-" + Guid.NewGuid().ToString("N") + ".png";
+            FileCacheHelper.Cache(later);
+            Thread.Sleep(1000);
+            using (new LoopbackServer(Encoding.UTF8.GetBytes("later"), baseUrl))
+            {
+                Assert.True(ProgramHost.WaitFor(() => FileCacheHelper.Cache(later) != later));
+            }
+        }
+
+        [Fact]
+        public void RemoteImageThatFailedToLoadIsFetchedAgain()
+        {
+            var png = new MemoryStream();
+            new System.Drawing.Bitmap(20, 10).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            using (var server = new LoopbackServer(png.ToArray()))
+            {
+                string name = Guid.NewGuid().ToString("N") + ".png";
+                Assert.Null(ResourceHelper.LoadRemoteResources("http://127.0.0.1:" + ProgramHost.FreePort() + "/" + name, name, false));
+                Assert.Equal(20, ResourceHelper.LoadRemoteResources(server.Url + name, name, false).Width);
             }
         }
 

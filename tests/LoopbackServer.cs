@@ -11,12 +11,16 @@ namespace QueuingSystem.Tests
     {
         private readonly HttpListener _listener = new HttpListener();
         private readonly byte[] _body;
-        public readonly string Url = string.Format("http://127.0.0.1:{0}/", ProgramHost.FreePort());
+        public readonly string Url;
         public int Requests;
 
-        public LoopbackServer(byte[] body)
+        /// <summary>
+        /// On a free port, or on the base address given (such as one a closed server had).
+        /// </summary>
+        public LoopbackServer(byte[] body, string url = null)
         {
             _body = body;
+            Url = url ?? string.Format("http://127.0.0.1:{0}/", ProgramHost.FreePort());
             _listener.Prefixes.Add(Url);
             _listener.Start();
             new Thread(Serve) { IsBackground = true }.Start();

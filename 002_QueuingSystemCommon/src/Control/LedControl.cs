@@ -45,6 +45,8 @@ namespace QueuingSystem.Common.Control
                 // still display.
                 ledMsg.StatusText = text;
             }
+            // The message's own index; when unset, each socket client gets its own serial.
+            int index = ledMsg.Index;
             foreach (LedClient client in clients)
             {
                 // VS2010 and SOCKET clients write their own log line with their own parameters.
@@ -82,9 +84,8 @@ namespace QueuingSystem.Common.Control
                         LogHelper.Trace("输出信息至设备。Drvier:{0} PARAM:{1} TEXT:{2}", client.driver, client.param, ledMsg.StatusText);
 
                         Vs2010Params vs2010Param = new Vs2010Params(client.param);
-                        // Rectangle takes (x, y, width, height), so Top is passed as x and Left as
-                        // y.
-                        Rectangle displayRectangle = new Rectangle(vs2010Param.Top, vs2010Param.Left, vs2010Param.Width, vs2010Param.Height);
+                        // Rectangle takes (x, y, width, height): Left is x and Top is y.
+                        Rectangle displayRectangle = new Rectangle(vs2010Param.Left, vs2010Param.Top, vs2010Param.Width, vs2010Param.Height);
                         VS2010.SendText(vs2010Param.LocalPort, vs2010Param.Host, vs2010Param.HostPort, vs2010Param.ChapterIndex, vs2010Param.RegionIndex, vs2010Param.LeafIndex, ledMsg.StatusText,displayRectangle,vs2010Param.StopMethod);
                         break;
 
@@ -93,13 +94,13 @@ namespace QueuingSystem.Common.Control
                 // rethrows and skips the remaining clients.
                 if (client.driver == "SOCKET")
                 {
+                    SocketClient sClient = null;
                     try
                     {
                         LogHelper.Trace("输出信息至设备。Drvier:{0} IP:{1}:{2} Serial:{3}  TEXT:{4}", client.driver, client.ip, client.port, client.serial, ledMsg.StatusText);
-                        // -1 is the unset value from the constructor; it is replaced by the
-                        // client's serial before sending. Because ledMsg is shared, later socket
-                        // clients in the same loop keep the first serial.
-                        if (ledMsg.Index == -1)
+                        // -1 is the unset value from the constructor; it is replaced by this
+                        // client's serial before sending.
+                        if (index == -1)
                         {
                             ledMsg.Index = client.serial;
                         }
@@ -107,7 +108,7 @@ namespace QueuingSystem.Common.Control
                         // Throws FormatException when port is null or not numeric; that is caught,
                         // logged and rethrown.
                         int port = Convert.ToInt32(client.port);
-                        SocketClient sClient = new SocketClient(ip, port);
+                        sClient = new SocketClient(ip, port);
                         sClient.Connect();
                         // The trailing newline marks the end of the message for the receiver.
                         byte[] buffer = Encoding.UTF8.GetBytes(JsonUtils.JsonSerializer(ledMsg) + "\n");
@@ -118,6 +119,10 @@ namespace QueuingSystem.Common.Control
                     }
                     catch (Exception ex)
                     {
+                        if (sClient != null)
+                        {
+                            sClient.Dispose();
+                        }
                         LogHelper.Error(ex);
                         // "throw ex" resets the stack trace; the original trace is only kept in
                         // the log.

@@ -28,7 +28,7 @@ namespace QueuingSystem.Common.Control
                 LogHelper.Trace("输入：{0}", words);
 
                 // Input must contain "号到"; otherwise indexOf is -1, Substring throws, and the
-                // catch skips the whole announcement without logging.
+                // catch logs the error and skips the announcement.
                 int indexOf = words.IndexOf("号到");
                 string Prefix = null;
                 string Suffix = null;
@@ -62,9 +62,9 @@ namespace QueuingSystem.Common.Control
                 playSound(PlayList);
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                LogHelper.Error(ex);
             }
         }
 
@@ -103,9 +103,7 @@ namespace QueuingSystem.Common.Control
             Dicts = new Dictionary<string, string>();
             foreach (System.IO.FileInfo fi in Dir.GetFiles())
             {
-                // TrimEnd removes any trailing characters found in the extension, not only the
-                // suffix, so "aw.wav" becomes "a".
-                string name = fi.Name.TrimEnd(fi.Extension.ToCharArray());
+                string name = System.IO.Path.GetFileNameWithoutExtension(fi.Name);
                 // When several files share a name, the first file listed wins.
                 if (!Dicts.ContainsKey(name))
                 {

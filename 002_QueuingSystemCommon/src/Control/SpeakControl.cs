@@ -34,37 +34,41 @@ namespace QueuingSystem.Common.Control
         public SpeakItem Add(string text)
         {
             SpeakItem item = null;
-            // Text that is already queued is not queued again; the existing item is returned so
-            // callers can wait on it.
-            var items = list.ToList().Cast<SpeakItem>().Where(s => s.text == text);
-            if (items.Count() > 0)
+            // The queue is shared with the worker, so it is only touched under its lock.
+            lock (list)
             {
-                item = items.ElementAtOrDefault(0);
-            }
-            else
-            {
-                item = new SpeakItem(text);
-                list.Enqueue(item);
-            }
-            if (!worker.IsBusy)
-            {
-                worker.RunWorkerAsync();
+                // Text that is already queued is not queued again; the existing item is returned so
+                // callers can wait on it.
+                var items = list.ToList().Cast<SpeakItem>().Where(s => s.text == text);
+                if (items.Count() > 0)
+                {
+                    item = items.ElementAtOrDefault(0);
+                }
+                else
+                {
+                    item = new SpeakItem(text);
+                    list.Enqueue(item);
+                }
+                if (!worker.IsBusy)
+                {
+                    worker.RunWorkerAsync();
+                }
             }
             return item;
         }
 
         /// <summary>
-        /// Busy-waits without sleeping; it throws if current is null and never returns if item is
-        /// skipped.
+        /// Waits until the worker has read the item, on either the local clips or the synthesizer.
         /// </summary>
         public void WaitForRead(SpeakItem item)
         {
             while (true)
             {
-                if (current.guid == item.guid)
+                if (item.isRead)
                 {
                     break;
                 }
+                System.Threading.Thread.Sleep(10);
             }
         }
 
@@ -76,6 +80,15 @@ namespace QueuingSystem.Common.Control
         public void CompletedWork(object sender, RunWorkerCompletedEventArgs e)
         {
             isReading = false;
+            // An item added after the loop's last look at the queue, while the worker was still
+            // busy, is read now.
+            lock (list)
+            {
+                if (list.Count > 0 && !worker.IsBusy)
+                {
+                    worker.RunWorkerAsync();
+                }
+            }
         }
 
         private void Read(object sender, DoWorkEventArgs e)
@@ -85,10 +98,12 @@ namespace QueuingSystem.Common.Control
             // queue is empty.
             do
             {
-                SpeakItem item = list.Dequeue();
+                SpeakItem item;
+                lock (list)
+                {
+                    item = list.Dequeue();
+                }
 
-                // Progress is reported only on the synthesizer path, so waiting on an item read
-                // from local clips never finishes.
                 if (LocalTTSSpeaker.HasLocalTTS)
                 {
                     LocalTTSSpeaker.Speak(item.text);
@@ -100,9 +115,10 @@ namespace QueuingSystem.Common.Control
                     LogHelper.Trace(string.Format("朗读同步语音通知-朗读开始。内容：{0}", item.text));
                     synth.Speak(item.text);
                     LogHelper.Trace(string.Format("朗读同步语音通知-朗读完毕。内容：{0}", item.text));
-                    BackgroundWorker bw = sender as BackgroundWorker;
-                    bw.ReportProgress(0, item);
                 }
+                item.isRead = true;
+                BackgroundWorker bw = sender as BackgroundWorker;
+                bw.ReportProgress(0, item);
             } while (list.Count > 0);
         }
 

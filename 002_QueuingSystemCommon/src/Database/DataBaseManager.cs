@@ -15,10 +15,13 @@ namespace QueuingSystem.Common.Database
         /// Cache of one DataBase per tenant id, created on first use and never removed.
         /// </summary>
         private static Dictionary<string, DataBase> _instances;
+        private static readonly object _locker = new object();
 
         public static bool IsExist(string tenant_id)
         {
-            if (GetInstance(tenant_id) != null) { return true; }
+            // GetInstance throws when the tenant has no connection string.
+            try { if (GetInstance(tenant_id) != null) { return true; } }
+            catch (Exception) { }
             return false;
         }
 
@@ -30,38 +33,40 @@ namespace QueuingSystem.Common.Database
         public static DataBase GetInstance(string tenant_id)
         {
             DataBase instance = null;
+            tenant_id = tenant_id ?? "";
 
-            // Lazy creation with no lock, so concurrent first calls can race on this field and the
-            // dictionary.
-            if (_instances == null)
+            // One lock guards the lazy creation and the dictionary; a tenant's lookup in the centre
+            // database takes it again on the same thread, which a lock allows.
+            lock (_locker)
             {
-                _instances = new Dictionary<string, DataBase>();
-            }
-
-            if (_instances.ContainsKey(tenant_id))
-            {
-                instance = _instances[tenant_id];
-            }
-            else
-            {
-                // An empty or null tenant id maps to the local tenant's connection string.
-                string conn = GetConnectionString(tenant_id);
-                DataBase db = null;
-                if (!string.IsNullOrEmpty(conn))
+                if (_instances == null)
                 {
-                    db = new DataBase();
-                    db.ConnectionString = conn;
-                    try
-                    {
-                        // Add throws if another thread has already added the key; the error is
-                        // logged and this new instance is still returned.
-                        _instances.Add(tenant_id, db);
-                    }
-                    catch (Exception e) { LogHelper.Error(e); }
+                    _instances = new Dictionary<string, DataBase>();
                 }
-                // db stays null when no connection string is found, which leads to the exception
-                // below.
-                instance = db;
+
+                if (_instances.ContainsKey(tenant_id))
+                {
+                    instance = _instances[tenant_id];
+                }
+                else
+                {
+                    // An empty or null tenant id maps to the local tenant's connection string.
+                    string conn = GetConnectionString(tenant_id);
+                    DataBase db = null;
+                    if (!string.IsNullOrEmpty(conn))
+                    {
+                        db = new DataBase();
+                        db.ConnectionString = conn;
+                        try
+                        {
+                            _instances.Add(tenant_id, db);
+                        }
+                        catch (Exception e) { LogHelper.Error(e); }
+                    }
+                    // db stays null when no connection string is found, which leads to the exception
+                    // below.
+                    instance = db;
+                }
             }
 
             if (instance == null)

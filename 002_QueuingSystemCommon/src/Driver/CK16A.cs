@@ -49,6 +49,7 @@ namespace QueuingSystem.Common.Driver
             {
                 int iHandle = portOpen(com, bps, (Byte)par, (Byte)dbit, (Byte)sbit);
                 dataSendgen(iHandle, address, 1, text, 19, 7, 16, 255);
+                portClose(iHandle, bps, 0, (Byte)par, (Byte)dbit, (Byte)sbit);
             }
             catch (Exception ex)
             {
@@ -69,7 +70,7 @@ namespace QueuingSystem.Common.Driver
             {
                 lock (locker)
                 {
-                    long iHandle = portOpen(1, bps, (Byte)par, (Byte)dbit, (Byte)sbit);
+                    long iHandle = portOpen(com, bps, (Byte)par, (Byte)dbit, (Byte)sbit);
                     // The target display is chosen by com and address, and the color is fixed at
                     // 19.
                     SendDataZHLine((int)com, bps, address, text, 19);

@@ -48,6 +48,7 @@ namespace QueuingSystem.Common.Driver
             {
                 int iHandle = portOpen(com, bps, (Byte)par, (Byte)dbit, (Byte)sbit);
                 dataSendgen(iHandle, address, 1, text, 19, 7, 16, 255);
+                portClose(iHandle, bps, 0, (Byte)par, (Byte)dbit, (Byte)sbit);
             }
             catch (Exception ex)
             {
@@ -67,7 +68,7 @@ namespace QueuingSystem.Common.Driver
             {
                 lock (locker)
                 {
-                    long iHandle = portOpen(1, bps, (Byte)par, (Byte)dbit, (Byte)sbit);
+                    long iHandle = portOpen(com, bps, (Byte)par, (Byte)dbit, (Byte)sbit);
                     SendDataZHLine((int)com, bps, address, text, 19);
                     // Closes with the handle returned by portOpen, keeping open, send and close in
                     // order inside the lock.

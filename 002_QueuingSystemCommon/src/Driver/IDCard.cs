@@ -127,9 +127,9 @@ namespace QueuingSystem.Common.Driver
             try
             {
                 Byte[] datas = Convert.FromBase64String(text);
+                // The bitmap reads its stream for as long as it lives, so the stream stays open.
                 MemoryStream ms = new MemoryStream(datas);
                 Bitmap kk = new Bitmap(ms);
-                ms.Close();
                 bmp = kk;
             }
             catch (Exception)

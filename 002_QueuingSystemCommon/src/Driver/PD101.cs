@@ -149,7 +149,8 @@ namespace QueuingSystem.Common.Driver
             }
             finally
             {
-                Close();
+                // Under the lock, so it cannot close a port another call has just opened.
+                lock (locker) { Close(); }
             }
         }
     }

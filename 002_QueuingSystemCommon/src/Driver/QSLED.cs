@@ -82,6 +82,7 @@ namespace QueuingSystem.Common.Driver
                                     string text)
         {
             uint nInstance = 0;
+            int ret;
 
             try
             {
@@ -90,16 +91,16 @@ namespace QueuingSystem.Common.Driver
                 nInstance = CommuDll_NewInstance();
 
                 // Text is encoded in the system's ANSI code page, so characters outside that code
-                // page are not sent as written.
-                byte[] contex = Encoding.Default.GetBytes(text);
+                // page are not sent as written. The library reads both arrays as zero-terminated.
+                byte[] contex = Encoding.Default.GetBytes(text + "\0");
                 // The port name is built from the number. For example, 3 becomes "com3", also in
                 // ANSI bytes.
-                byte[] strComName = Encoding.Default.GetBytes("com" + com);
+                byte[] strComName = Encoding.Default.GetBytes("com" + com + "\0");
 
-                // Sends to area 2, with colorid 0 and moveid 0, at 9600 baud. The return values of
-                // this call and of the delete are ignored.
-                int ret = CommuDll_SendCharcodeDataCom(nInstance, 2, 0, 0, contex, strComName, 9600, address);
-                ret = CommuDll_DelInstance(nInstance);
+                // Sends to area 2, with colorid 0 and moveid 0, at 9600 baud. The send's result is
+                // returned.
+                ret = CommuDll_SendCharcodeDataCom(nInstance, 2, 0, 0, contex, strComName, 9600, address);
+                CommuDll_DelInstance(nInstance);
 
             }
             catch (Exception ex)
@@ -109,8 +110,7 @@ namespace QueuingSystem.Common.Driver
                 EventLog.WriteEntry("QueuingSystemService", ex.Message);
                 throw new Exception(ex.Message, ex);
             }
-            // Always returns 0 when no exception is thrown, whatever the library reported.
-            return 0;
+            return ret;
         }
     }
 }

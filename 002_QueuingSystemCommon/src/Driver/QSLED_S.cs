@@ -82,6 +82,7 @@ namespace QueuingSystem.Common.Driver
                                     string text)
         {
             uint nInstance = 0;
+            int ret;
 
             try
             {
@@ -90,15 +91,15 @@ namespace QueuingSystem.Common.Driver
                 nInstance = CommuDll_NewInstance();
 
                 // Uses ANSI encoding in the system code page, so characters outside that code page
-                // are not sent as written.
-                byte[] contex = Encoding.Default.GetBytes(text);
+                // are not sent as written. The library reads both arrays as zero-terminated.
+                byte[] contex = Encoding.Default.GetBytes(text + "\0");
                 // The port name is built from the number. For example, 5 becomes "com5".
-                byte[] strComName = Encoding.Default.GetBytes("com" + com);
+                byte[] strComName = Encoding.Default.GetBytes("com" + com + "\0");
 
                 // Area 1, colorid 0, moveid 0, at 9600 baud, with the address as the screen id.
-                // The results of the send and the delete are discarded.
-                int ret = CommuDll_SendCharcodeDataCom(nInstance, 1, 0, 0, contex, strComName, 9600, address);
-                ret = CommuDll_DelInstance(nInstance);
+                // The send's result is returned.
+                ret = CommuDll_SendCharcodeDataCom(nInstance, 1, 0, 0, contex, strComName, 9600, address);
+                CommuDll_DelInstance(nInstance);
 
             }
             catch (Exception ex)
@@ -108,8 +109,7 @@ namespace QueuingSystem.Common.Driver
                 EventLog.WriteEntry("QueuingSystemService", ex.Message);
                 throw new Exception(ex.Message, ex);
             }
-            // Always returns 0 on the non-exception path, even if the library reported a failure.
-            return 0;
+            return ret;
         }
     }
 }

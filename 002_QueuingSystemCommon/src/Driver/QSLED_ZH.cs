@@ -78,23 +78,24 @@ namespace QueuingSystem.Common.Driver {
         /// <return> <see cref="int" /> </return>
         /// <exception cref="Exception"> <see cref="Exception" />. </exception>
         public static int SendText(int com, int address, string text) {
+            int rect;
             try {
-                    int rect;
                     uint classHandler = QSLED_ZH.CommuDll_NewInstance();
 
-                    byte[] entity = Encoding.Default.GetBytes(text);
+                    // The library reads both as zero-terminated strings.
+                    byte[] entity = Encoding.Default.GetBytes(text + "\0");
 
                     // 串口发送
                     String com_str="com"+com;
-                    byte[] com_byte = Encoding.Default.GetBytes(com_str);
+                    byte[] com_byte = Encoding.Default.GetBytes(com_str + "\0");
                     rect = QSLED_ZH.CommuDll_SendCharcodeDataCom(classHandler, 0, 0, 0, entity, com_byte,9600, address);
-                    rect = CommuDll_DelInstance(classHandler);
+                    CommuDll_DelInstance(classHandler);
             }
             catch(Exception ex) {
                 System.Diagnostics.EventLog.WriteEntry("QueuingSystemService", ex.Message);
                 throw new Exception(ex.Message, ex);
             }
-            return 0;
+            return rect;
         }
     }
 }

@@ -32,8 +32,9 @@ namespace QueuingSystem.Common.Entity
         }
 
         /// <summary>
-        /// The image fills the rectangle. Text is drawn in white at 40% of the rectangle width and
-        /// 30 px below its top. For a 500-wide rectangle at Y 100, the text starts at (200, 130).
+        /// The image fills the rectangle. Text is drawn in white at 40% of the rectangle width from
+        /// its left and 30 px below its top. For a 500-wide rectangle at (50, 100), the text starts
+        /// at (250, 130).
         /// </summary>
         public void Draw(Graphics g , int X = 0 , int Y = 0)
         {
@@ -44,10 +45,11 @@ namespace QueuingSystem.Common.Entity
 
             if (!string.IsNullOrEmpty(text))
             {
-                // A new font is created on every draw.
-                Font drawFont = new Font("微软雅黑" , 20);
-                g.TextRenderingHint = TextRenderingHint.AntiAlias;
-                g.DrawString(text , drawFont , Brushes.White , Convert.ToInt32(rectangle.Width * 0.4) , (float)rectangle.Y + 30);
+                using (Font drawFont = new Font("微软雅黑" , 20))
+                {
+                    g.TextRenderingHint = TextRenderingHint.AntiAlias;
+                    g.DrawString(text , drawFont , Brushes.White , rectangle.X + Convert.ToInt32(rectangle.Width * 0.4) , (float)rectangle.Y + 30);
+                }
             }
         }
     }

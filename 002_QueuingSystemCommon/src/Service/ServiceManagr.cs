@@ -62,6 +62,10 @@ namespace QueuingSystem.Common.Service {
         public static Dictionary<string, string> AnalysisHttpContent(NameValueCollection data) {
             Dictionary<string, string> result = new Dictionary<string, string>();
             foreach(string key in data.AllKeys) {
+                // A segment without '=' comes under a null key, which a Dictionary cannot hold.
+                if(key == null) {
+                    continue;
+                }
                 string[] values = data.GetValues(key);
                 if(values == null) {
                     result.Add(key, null);
@@ -173,7 +177,8 @@ namespace QueuingSystem.Common.Service {
                 List<Object> argsO = new List<Object>();
 
                 // 函数验证参数
-                MethodInfo catchMethod = (MethodInfo)t.GetMethod(modelmethod);
+                // The first of the overloads by this name; an internal request picks among them below.
+                MethodInfo catchMethod = t.GetMethods().FirstOrDefault(o => o.Name == modelmethod);
 
                 // 函数验证
                 if(catchMethod == null) {

@@ -76,13 +76,11 @@ namespace QueuingSystem.Common.SocketHelper
                         }
                         return;
                     }
-                    // Zero bytes means the peer closed the connection.
+                    // Zero bytes means the peer closed the connection, even while Connected still
+                    // reports the last receive's success.
                     if (length == 0)
                     {
-                        if (!client.Connected)
-                        {
-                            OnDisconnect(this, client);
-                        }
+                        OnDisconnect(this, client);
                         return;
                     }
                     #endregion
@@ -115,25 +113,20 @@ namespace QueuingSystem.Common.SocketHelper
                             ReceiveFinsh(this, client);
                         }
                     }
-                    data.Initialize();
+                    // Clears what this receive wrote, so a shorter next message is not read with
+                    // stale bytes.
+                    Array.Clear(data, 0, length);
                     #endregion
                 }
-                catch (SocketException e)
+                catch (SocketException)
                 {
-                    var errNum = e.ErrorCode;
-                    // Only error code 10054 with a disconnected client ends the loop; any other
-                    // SocketException is dropped and the next receive begins.
-                    if (errNum == 10054)
+                    // A reset, an abort or any other receive error ends the connection: retrying
+                    // the receive would only fail again.
+                    if (this.cz != null)
                     {
-                        if (!client.Connected)
-                        {
-                            if (this.cz != null)
-                            {
-                                cz(this, client);
-                            }
-                            return;
-                        }
+                        cz(this, client);
                     }
+                    return;
                 }
             }
         }

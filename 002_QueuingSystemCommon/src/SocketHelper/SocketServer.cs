@@ -151,11 +151,13 @@ namespace QueuingSystem.Common.SocketHelper
                 }
             }
 
-            // Shutdown is called on each client without taking lockobj, while the accept thread
-            // may still be adding entries.
-            foreach (var item in Clients.Values)
+            // Under lockobj, so the accept thread cannot add entries while they are enumerated.
+            lock (lockobj)
             {
-                item.Shutdown(SocketShutdown.Both);
+                foreach (var item in Clients.Values)
+                {
+                    item.Shutdown(SocketShutdown.Both);
+                }
             }
 
             Socket.Close();
@@ -188,9 +190,8 @@ namespace QueuingSystem.Common.SocketHelper
                 }
             }
             List<Socket> socketRemover = new List<Socket>();
-            // The Disconnect handler removes entries from Clients, so calling OnDisconnect inside
-            // this foreach can change the dictionary while it is being enumerated.
-            foreach (Socket innerClient in Clients.Values)
+            // The Disconnect handler removes entries from Clients, so the loop runs over a copy.
+            foreach (Socket innerClient in new List<Socket>(Clients.Values))
             {
                 if (!innerClient.Connected)
                 {
@@ -202,14 +203,13 @@ namespace QueuingSystem.Common.SocketHelper
                 {
                     return;
                 }
-                if (innerClient.Connected && innerClient.EnableBroadcast)
+                if (innerClient.Connected)
                 {
                     innerClient.Send(Message);
                 }
                 else
                 {
-                    // A client with EnableBroadcast off is collected here together with the
-                    // disconnected ones and is then disconnected below.
+                    // Disconnected clients are collected here and are then disconnected below.
                     socketRemover.Add(innerClient);
                 }
                 OnSended(this);
@@ -273,7 +273,13 @@ namespace QueuingSystem.Common.SocketHelper
             {
                 // Accept blocks the thread; the loop only ends when Stop closes the socket or
                 // aborts this thread.
-                Socket clientSocket = Socket.Accept();
+                Socket clientSocket;
+                try
+                {
+                    clientSocket = Socket.Accept();
+                }
+                catch (SocketException) { return; }
+                catch (ObjectDisposedException) { return; }
                 clientSocket.NoDelay = true;
                 msgThread = new Thread(ReceiveMsg);
                 msgThread.IsBackground = true;

@@ -39,19 +39,23 @@ namespace QueuingSystem.Common.Utils
 
         public static void CacheFile(string url)
         {
-            //多次调用只做一次，如果正在下载则直接返回，下载完成后移除标记
-            if (_downloading.ContainsKey(url))
+            //多次调用只做一次，如果正在下载则直接返回，下载结束（成功或失败）后移除标记
+            if (!_downloading.TryAdd(url, true))
             {
                 return;
             }
 
             Task.Factory.StartNew(() =>
             {
-                _downloading.TryAdd(url, true);
-                HttpUtils.Download(url, GetFileCachePath(url));
-
-                bool result = false;
-                _downloading.TryRemove(url, out result);
+                try
+                {
+                    HttpUtils.Download(url, GetFileCachePath(url));
+                }
+                finally
+                {
+                    bool result = false;
+                    _downloading.TryRemove(url, out result);
+                }
             });
         }
 

@@ -57,21 +57,20 @@ namespace QueuingSystem.Common.Utils
             HttpContent HttpContent = null;
             try
             {
-                // With empty content a null body is posted, and the one-minute timeout and the
-                // custom headers are applied only when content is present.
+                // With empty content a null body is posted; the one-minute timeout and the custom
+                // headers apply either way.
+                httpClient.Timeout = TimeSpan.FromMinutes(1);
+                if (header != null)
+                {
+                    foreach (string key in header.Keys)
+                    {
+                        httpClient.DefaultRequestHeaders.Add(key, header[key]);
+                    }
+                }
                 if (!string.IsNullOrEmpty(strContent))
                 {
                     HttpContent = new StringContent(strContent);
-                    httpClient.Timeout = TimeSpan.FromMinutes(1);
-
                     HttpContent.Headers.ContentType = new MediaTypeHeaderValue(strMediatype);
-                    if (header != null)
-                    {
-                        foreach (string key in header.Keys)
-                        {
-                            httpClient.DefaultRequestHeaders.Add(key, header[key]);
-                        }
-                    }
                 }
 
                 // Blocks the caller until the response arrives; failures surface wrapped in
@@ -160,6 +159,11 @@ namespace QueuingSystem.Common.Utils
             System.Collections.Hashtable ht = new System.Collections.Hashtable();
             foreach (string key in coll.AllKeys)
             {
+                // A segment without '=' comes under a null key, which a Hashtable cannot hold.
+                if (key == null)
+                {
+                    continue;
+                }
                 string[] values = coll.GetValues(key);
                 if (values == null)
                 {
@@ -215,6 +219,7 @@ namespace QueuingSystem.Common.Utils
                 catch (Exception ex)
                 {
                     LogHelper.Error(ex);
+                    throw;
                 }
             }
             // File.Copy throws if path already exists.

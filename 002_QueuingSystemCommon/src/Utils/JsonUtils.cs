@@ -59,8 +59,9 @@ namespace QueuingSystem.Common.Utils
             settings.NullValueHandling = NullValueHandling.Ignore;
             IsoDateTimeConverter timeConverter = new IsoDateTimeConverter();
             timeConverter.DateTimeFormat = strDateFormat;
+            settings.Converters.Add(timeConverter);
             // Indented output with dates in strDateFormat, e.g. "yyyy-MM-dd".
-            return JsonConvert.SerializeObject(obj, Formatting.Indented, timeConverter);
+            return JsonConvert.SerializeObject(obj, Formatting.Indented, settings);
         }
 
         /// <summary>

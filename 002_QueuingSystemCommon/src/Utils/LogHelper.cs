@@ -93,7 +93,10 @@ namespace QueuingSystem.Common.Utils
         /// 最近一次写入日志的时间
         /// </summary>
         static DateTime LatestOutput = DateTime.MinValue;
-        private static Dictionary<long, long> lockDic = new Dictionary<long, long>();
+        /// <summary>
+        /// Ranges this process has locked and not yet released, keyed by file and offset.
+        /// </summary>
+        private static Dictionary<string, long> lockDic = new Dictionary<string, long>();
         /// <summary>
         /// 清理日志的临时锁
         /// </summary>
@@ -284,7 +287,7 @@ namespace QueuingSystem.Common.Utils
                                 fs.Lock(index, length);//这里不会冲突：有写入锁将触发异常，index==fs.length时可提前锁
                                 // Records the claimed length at this offset, so a writer whose
                                 // lock here fails can skip ahead by it.
-                                lockDic[index] = length;//让之后的线程进行标记
+                                lock (lockDic) { lockDic[filepath + "|" + index] = length; }//让之后的线程进行标记
                                 lockOk = false;
                             }
                             else
@@ -299,7 +302,7 @@ namespace QueuingSystem.Common.Utils
                             // Follows the chain of recorded ranges. For example, entries of 40 and
                             // 25 bytes recorded at 0 and 40 move index from 0 to 65. The outer
                             // loop then tries again at that offset.
-                            while (lockDic.ContainsKey(index)) { index += lockDic[index]; }//这样顺序执行，最终大家会确定一个最优的顺序
+                            lock (lockDic) { while (lockDic.ContainsKey(filepath + "|" + index)) { index += lockDic[filepath + "|" + index]; } }//这样顺序执行，最终大家会确定一个最优的顺序
                         }//到index，又回到开头
                     }
 
@@ -308,6 +311,7 @@ namespace QueuingSystem.Common.Utils
                     fs.Seek(index, SeekOrigin.Begin);
                     fs.Write(buffer, 0, buffer.Length);
                     fs.Close();
+                    lock (lockDic) { lockDic.Remove(filepath + "|" + index); }
                 }
             }
             catch (Exception ex)

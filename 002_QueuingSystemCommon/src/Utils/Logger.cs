@@ -15,10 +15,11 @@ namespace QueuingSystem.Common.Utils
     public class Logger
     {
         /// <summary>
-        /// Maps the start offset of each byte range this process has locked in a log file to that
-        /// range's length; Write uses it to step past ranges already claimed by other writers.
+        /// Maps each log file and start offset of a byte range this process has locked and not yet
+        /// released to that range's length; Write uses it to step past ranges already claimed by
+        /// other writers.
         /// </summary>
-        private static Dictionary<long, long> lockDic = new Dictionary<long, long>();
+        private static Dictionary<string, long> lockDic = new Dictionary<string, long>();
         /// <summary>
         /// Serialises the deletion pass so two cleanup tasks started close together do not walk the
         /// same old files at once.
@@ -212,7 +213,7 @@ namespace QueuingSystem.Common.Utils
                                 // Locking a range beyond the end is allowed, so the bytes are
                                 // reserved before they are written.
                                 fs.Lock(startPos, length);
-                                lockDic[startPos] = length;
+                                lock (lockDic) { lockDic[path + "|" + startPos] = length; }
                                 IsLocked = false;
                             }
                             else
@@ -222,7 +223,7 @@ namespace QueuingSystem.Common.Utils
                         }
                         catch (Exception)
                         {
-                            while (lockDic.ContainsKey(startPos)) startPos += lockDic[startPos];
+                            lock (lockDic) { while (lockDic.ContainsKey(path + "|" + startPos)) startPos += lockDic[path + "|" + startPos]; }
                         }
                     }
                     start = startPos;
@@ -231,6 +232,7 @@ namespace QueuingSystem.Common.Utils
                     fs.Seek(start, SeekOrigin.Begin);
                     fs.Write(bytes, 0, bytes.Length);
                     fs.Close();
+                    lock (lockDic) { lockDic.Remove(path + "|" + start); }
                 }
             }
             catch (Exception) { }
@@ -374,7 +376,6 @@ namespace QueuingSystem.Common.Utils
                     try
                     {
                         EventLog.DeleteEventSource(source);
-                        EventLog.Delete(log);
                     }
                     catch (Exception) { }
                 }

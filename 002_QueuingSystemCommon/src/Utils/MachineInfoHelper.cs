@@ -54,6 +54,7 @@ namespace QueuingSystem.Common.Utils
                         cpuInfo = mo.Properties["ProcessorId"].Value.ToString();
                         mo.Dispose();
                     }
+                    moc.Dispose();
                 }
             }
             catch (Exception ex)
@@ -80,6 +81,7 @@ namespace QueuingSystem.Common.Utils
                         HDid = (String)mo.Properties["Model"].Value;
                         mo.Dispose();
                     }
+                    moc.Dispose();
                 }
             }
             catch (Exception ex)
@@ -110,6 +112,7 @@ namespace QueuingSystem.Common.Utils
                             macAddress = mo["MacAddress"].ToString();
                         mo.Dispose();
                     }
+                    moc.Dispose();
                 }
             }
             catch (Exception ex)

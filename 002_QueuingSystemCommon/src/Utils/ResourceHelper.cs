@@ -54,10 +54,8 @@ namespace QueuingSystem.Common.Utils
                             else
                             {
                                 var buff = wc.DownloadData(url);
-                                using (MemoryStream ms = new MemoryStream(buff))
-                                {
-                                    img = System.Drawing.Image.FromStream(ms);
-                                }
+                                // The image reads its stream for as long as it lives, so the stream stays open.
+                                img = System.Drawing.Image.FromStream(new MemoryStream(buff));
                             }
                         }
                     }
@@ -66,6 +64,12 @@ namespace QueuingSystem.Common.Utils
                 {
                     Console.WriteLine(exp.Message);
                 }
+            }
+
+            // A failed load is not cached, so the next call tries again.
+            if (img == null)
+            {
+                return img;
             }
 
             if (RemoteResources.ContainsKey(filename))
@@ -195,7 +199,7 @@ namespace QueuingSystem.Common.Utils
                 }
                 else
                 {
-                    img = new System.Drawing.Bitmap(1, 1);
+                    result = new System.Drawing.Bitmap(1, 1);
                 }
             }
             return result;

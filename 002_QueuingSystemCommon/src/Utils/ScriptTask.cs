@@ -131,6 +131,11 @@ namespace QueuingSystem.Common.Utils
                 return;
             }
             List<CenterDBServer> servers = CenterDBServerModel.GetList(" del <> 1");
+            // Each tenant's id is its unit code (DataBaseManager looks its database up by it).
+            foreach (CenterDBServer server in servers)
+            {
+                Invoke(server.unit_code);
+            }
 
             Logger.Trace("执行结束", FileName);
         }

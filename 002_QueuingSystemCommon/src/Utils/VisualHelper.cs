@@ -254,8 +254,8 @@ namespace QueuingSystem.Common.Utils
                     }
                     else
                     {
-                        // 如果没有找到，只是将child入对继续循环
-                        queue.Enqueue(child);
+                        // 如果没有找到，只是将child入对继续循环（入队的是子元素本身，不是FrameworkElement的也要继续遍历）
+                        queue.Enqueue(VisualTreeHelper.GetChild(visual, i));
                     }
                 }
             }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.ServiceModel;
 using QueuingSystem.Common.Reflection;
 using System.Threading.Tasks;
@@ -176,16 +178,15 @@ namespace QueuingSystem.Common.Utils
                     }
                     catch (Exception ex)
                     {
-                        // Other exceptions are swallowed and null is returned. The exception is
-                        // rethrown only when its inner exception is an EndpointNotFoundException.
-                        if (ex.InnerException != null && ex.InnerException is EndpointNotFoundException)
+                        // Reflection wraps the call's own error (a timeout, a fault, an unreachable
+                        // endpoint): the channel is aborted and that error is thrown unwrapped.
+                        (obj as ICommunicationObject).Abort();
+                        if (ex is TargetInvocationException && ex.InnerException != null)
                         {
-                            throw;
+                            ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
                         }
+                        throw;
                     }
-
-                    // Reached only after a swallowed exception.
-                    return null;
                 }
             }
         }

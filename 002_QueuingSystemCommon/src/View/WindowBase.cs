@@ -61,7 +61,7 @@ namespace QueuingSystem.Common.View
                 // Template parts named btnMin, btnMax and btnClose are optional; a hidden button
                 // keeps its layout space, unlike a collapsed one.
                 var btnMin = Template.FindName("btnMin", this) as Button;
-                if (!ShowMinimal)
+                if (!ShowMinimal && btnMin != null)
                 {
                     btnMin.Visibility = Visibility.Hidden;
                 }
@@ -73,7 +73,7 @@ namespace QueuingSystem.Common.View
                     };
                 }
                 var btnMax = Template.FindName("btnMax", this) as Button;
-                if (!ShowMaximum)
+                if (!ShowMaximum && btnMax != null)
                 {
                     btnMax.Visibility = Visibility.Hidden;
                 }
@@ -90,7 +90,7 @@ namespace QueuingSystem.Common.View
                     };
                 }
                 var btnClose = Template.FindName("btnClose", this) as Button;
-                if (!ShowClose)
+                if (!ShowClose && btnClose != null)
                 {
                     btnClose.Visibility = Visibility.Hidden;
                 }

@@ -29,7 +29,7 @@ namespace QueuingSystem.Common.Database.Model
 				{
 					model.KEY=row["KEY"].ToString();
 				}
-				if(row["VALUE"]!=null)
+				if(row["VALUE"]!=DBNull.Value)
 				{
 					model.VALUE=row["VALUE"].ToString();
 				}
@@ -47,7 +47,10 @@ namespace QueuingSystem.Common.Database.Model
             try
             {
                 var val = GetValue(KEY);
-                ret = (T)Convert.ChangeType(val, typeof(T));
+                if (val != null)
+                {
+                    ret = (T)Convert.ChangeType(val, typeof(T));
+                }
             }
             catch (Exception ex)
             {

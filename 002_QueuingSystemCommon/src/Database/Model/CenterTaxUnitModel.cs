@@ -4,6 +4,7 @@ using System.Text;
 using System.Data.SqlClient;
 using QueuingSystem.Common.Database.Common;
 using QueuingSystem.Common.Database.Center;
+using QueuingSystem.Common.Utils;
 using System.Collections.Generic;
 
 namespace QueuingSystem.Common.Database.Model
@@ -205,11 +206,11 @@ namespace QueuingSystem.Common.Database.Model
                     dbserver.unit_code = model.unit_code;
                     dbserver.unit_name = model.unit_name;
                     dbserver.server = model.database_ip;
-                    // Database name, user and password are all derived from the unit code. For
-                    // example, unit_code "1001" gives "QS1001" for each of the three.
+                    // Database name and user are derived from the unit code, for example "QS1001"
+                    // for unit_code "1001"; the password is random.
                     dbserver.dbname = "QS" + model.unit_code;
                     dbserver.dbuser = "QS" + model.unit_code;
-                    dbserver.dbpass = "QS" + model.unit_code;
+                    dbserver.dbpass = EncryptHelper.CreateToken(16);
                     
                     if (!CenterDBServerModel.Add(dbserver, last_update_user))
                     {
@@ -297,7 +298,7 @@ namespace QueuingSystem.Common.Database.Model
                     model1.server = model.database_ip;
                     model1.dbname = "QS" + model.unit_code;
                     model1.dbuser = "QS" + model.unit_code;
-                    model1.dbpass = "QS" + model.unit_code;
+                    model1.dbpass = EncryptHelper.CreateToken(16);
                     if (!CenterDBServerModel.Add(model1, last_update_user))
                     {
                         CenterDB.Default.Rollback();
@@ -445,6 +446,11 @@ namespace QueuingSystem.Common.Database.Model
                 SqlParameter idParameter = new SqlParameter(name, SqlDbType.NVarChar, 50);
                 idParameter.Value = id;
                 parameters.Add(idParameter);
+            }
+            // No code at all would leave an empty "in ()"; that is a failure like no row updated.
+            if (inList.Length == 0)
+            {
+                return 1;//纳税单位删除失败
             }
             strSql.Append(" where unit_code in (" + inList.ToString() + ")  ");
 

@@ -25,7 +25,7 @@ namespace QueuingSystem.Common.Database.Model
                 {
                     model.KEY = row["KEY"].ToString();
                 }
-                if (row["VALUE"] != null)
+                if (row["VALUE"] != DBNull.Value)
                 {
                     model.VALUE = row["VALUE"].ToString();
                 }
@@ -46,7 +46,10 @@ namespace QueuingSystem.Common.Database.Model
             try
             {
                 string str_value = GetValue(KEY);
-                result = (T)Convert.ChangeType(str_value, typeof(T));
+                if (str_value != null)
+                {
+                    result = (T)Convert.ChangeType(str_value, typeof(T));
+                }
             }
             catch (Exception ex)
             {
