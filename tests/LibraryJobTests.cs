@@ -194,6 +194,16 @@ namespace QueuingSystem.Tests
             Assert.NotSame(window.WindowIdBlock, copy.WindowIdBlock);
             Assert.Equal("1", copy.WindowIdBlock.ShowText);
             Assert.Equal(window.WindowStatusBlock.Size, copy.WindowStatusBlock.Size);
+
+            // A show area draws its text inside its own rectangle, from 40% of its width.
+            using (var screen = new System.Drawing.Bitmap(300, 80))
+            using (var g = System.Drawing.Graphics.FromImage(screen))
+            {
+                new ShowArea(null, new System.Drawing.Rectangle(150, 0, 150, 80)) { text = "8888" }.Draw(g);
+                var lit = Enumerable.Range(0, 300).Where(x => Enumerable.Range(0, 80).Any(y => screen.GetPixel(x, y).A > 0)).ToList();
+                Assert.NotEmpty(lit);
+                Assert.True(lit.Min() >= 200, "text starts at x=" + lit.Min());
+            }
         }
 
         [Fact]
